@@ -1,0 +1,14 @@
+using PreMailer.Net;
+using QuaraNo.Cms.Exceptions;
+
+namespace QuaraNo.Cms.Html
+{
+  public class CssInlineHelper
+  {
+    public virtual string MoveCssInline(string html)
+    {
+        var results = PreMailer.Net.PreMailer.MoveCssInline(html, false, "#ignore", null, false, false, null, false, false);
+        return results.Html;
+    }
+  }
+}
