@@ -57,7 +57,7 @@ namespace QuaraNo.Cms.Html
         public JavascriptExpressionModel beforeAddView { get; set; }
         public JavascriptExpressionModel initialLoadEmpty { get; set; }
         public JavascriptExpressionModel click { get; set; }
-        public JavascriptExpressionModel onBeforeSend { get; set; }
+        public object onBeforeSend { get; set; }
         public JavascriptExpressionModel onViewForm { get; set; }
         public JavascriptExpressionModel onCloseForm { get; set; }
         public JavascriptExpressionModel onFlexRowsSelector { get; set; }

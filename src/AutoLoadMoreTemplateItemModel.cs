@@ -24,6 +24,14 @@ namespace QuaraNo.Cms.Html
         Flexrows = 2
     }
 
+    [JsonConverter(typeof(StringEnumConverter), typeof(Newtonsoft.Json.Serialization.CamelCaseNamingStrategy))]
+    public enum CssAlign
+    {
+        Left,
+        Center,
+        Right
+    }
+
     public enum CmsAutoloadMoreLoadAndUpdate
     {
         Pager = 1,

@@ -1,5 +1,4 @@
 using AngleSharp.Html.Parser;
-using QuaraNo.Cms.Exceptions;
 
 using System;
 using System.Linq;
@@ -15,7 +14,6 @@ using QuaraNo.Cms.BBCode;
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.MarkdownParser;
 using QuaraNo.Cms.Nodes;
-using QuaraNo.Cms.Nodes.Pages;
 
 namespace QuaraNo.Cms.Html
 {
@@ -80,7 +78,9 @@ namespace QuaraNo.Cms.Html
 
     public virtual HtmlString ParsePartialView(string partialView, object model)
     {
-      var content = this.HtmlHelper.PartialAsync(partialView, model, this.HtmlHelper.ViewData).Result.ToString();
+      var writer = new System.IO.StringWriter();
+      this.HtmlHelper.PartialAsync(partialView, model, this.HtmlHelper.ViewData).Result.WriteTo(writer, System.Text.Encodings.Web.HtmlEncoder.Default);
+      var content = writer.ToString();
       return new HtmlString(content);
     }
 

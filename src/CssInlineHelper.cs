@@ -1,5 +1,4 @@
 using PreMailer.Net;
-using QuaraNo.Cms.Exceptions;
 
 namespace QuaraNo.Cms.Html
 {

@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Html;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 
-using QuaraNo.Cms.Exceptions;
 
 
 namespace QuaraNo.Cms.Html

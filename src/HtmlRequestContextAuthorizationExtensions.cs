@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 
 using Newtonsoft.Json;
 
-using QuaraNo.Cms.Exceptions;
 using QuaraNo.Cms.Html;
 
 namespace QuaraNo.Cms.Html

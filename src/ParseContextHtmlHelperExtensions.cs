@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Mvc.Rendering;
 
 using QuaraNo.Cms.Entities;
 using QuaraNo.Cms.Nodes;
-using QuaraNo.Cms.Nodes.Pages;
 using QuaraNo.Cms.BBCode;
 using QuaraNo.Cms.BBCode.TagSets;
 
@@ -37,7 +36,7 @@ namespace QuaraNo.Cms.Html
     {
         var parser = new ContentParser(htmlHelper);
         var bbcodeContext = parser.CreateBBCodeContext(null, null);
-        bbcodeContext.AbsoluteUrls = true;
+        bbcodeContext.AbsoluteUrls = UseAbsoluteUrls;
         return parser.ParseBBCode(bbcodes, bbcodeContext, body);
     }
     

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Html;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
 
-using QuaraNo.Cms.Exceptions;
 using QuaraNo.Common.Extensions;
 
 

@@ -1,7 +1,6 @@
 using QuaraNo.Cms;
 using QuaraNo.Cms.Cookies;
 using QuaraNo.Cms.Entities;
-using QuaraNo.Cms.Exceptions;
 
 namespace QuaraNo.Cms.Html.Facebook
 {

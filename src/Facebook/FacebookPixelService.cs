@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Html;
 using Microsoft.Extensions.DependencyInjection;
 using QuaraNo.Cms;
 using QuaraNo.Cms.Entities;
-using QuaraNo.Cms.Exceptions;
 using QuaraNo.Cms.Nodes;
 using QuaraNo.Cms.Requests;
 using QuaraNo.Cms.Cookies;
