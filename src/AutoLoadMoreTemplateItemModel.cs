@@ -24,7 +24,6 @@ namespace QuaraNo.Cms.Html
         Flexrows = 2
     }
 
-    [JsonConverter(typeof(StringEnumConverter), typeof(Newtonsoft.Json.Serialization.CamelCaseNamingStrategy))]
     public enum CssAlign
     {
         Left,

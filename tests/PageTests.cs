@@ -13,7 +13,7 @@ namespace QuaraNo.Cms.Html.Tests
 
             Assert.StartsWith("$(\"ul.overview\").autoLoadMoreForm({\"url\":\"/Home/List\"", script);
             Assert.Contains("{\"label\":\"Naam\",\"width\":null,\"data\":\"Name\"", script);
-            Assert.Contains("\"valuetype\":\"date\",\"align\":\"right\"", script);
+            Assert.Contains("\"valuetype\":\"date\",\"align\":2", script);
             Assert.Contains("\"render\":function(value, record) { return record.Name + \" (\" + record.Id + \")\"; }", script);
             Assert.Contains("\"form\":{\"html\":\"<form class=\\\"list-form\\\"><label for=\\\"Name\\\">Naam</label>", script);
             Assert.Contains("\"click\":function(e, record) { console.log(record); }", script);
