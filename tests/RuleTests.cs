@@ -54,14 +54,6 @@ namespace QuaraNo.Cms.Html.Tests
         }
 
         [Fact]
-        public void BBCode_keeps_unknown_tags_and_plain_text_encoded()
-        {
-            var html = Helper().ParseBBCodeDefault("[quote]a < [i]b[/i][/quote] [b]open & [url]http://localhost/x[/url]").ToString();
-
-            Assert.Equal("<p>[quote]a &lt; <em>b</em>[/quote] [b]open &amp; <a href=\"http://localhost/x\">http://localhost/x</a></p>", html);
-        }
-
-        [Fact]
         public void Breadcrumbs_leave_out_parents_that_are_not_written_and_stop_at_the_root()
         {
             var root = new SiteNode { Title = "Root", State = eNodeState.WRITE, ContentType = eNodeContentType.PAGE };

@@ -75,7 +75,7 @@ namespace QuaraNo.Cms
         public CmsAcceptCookieModel CookieSettings()
         {
             var cookie = httpContext.Request.Cookies["CookieAccept"];
-            var settings = cookie.IsEmpty() ? null : JObject.Parse(Uri.UnescapeDataString(cookie));
+            var settings = cookie.IsEmpty() ? null : JObject.Parse(cookie);
             return new CmsAcceptCookieModel
             {
                 Set = settings?["v"] != null,
