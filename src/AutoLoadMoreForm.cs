@@ -272,9 +272,7 @@ namespace QuaraNo.Cms.Html
         public virtual AutoLoadMoreForm<M> ActionNew<TC>(IUrlHelper url, Expression<Action<TC>> action, object routeValues)
             where TC : Controller
         {
-            // This overload resolves the URL through the UrlHelper property, not through the url
-            // parameter it receives.
-            urlBeforeNew = UrlHelper.Action<TC>(action, routeValues);
+            urlBeforeNew = url.Action<TC>(action, routeValues);
             return this;
         }
 
@@ -765,7 +763,7 @@ namespace QuaraNo.Cms.Html
                 layout = this.Layout.ToString().ToLowerInvariant(),
                 form = string.IsNullOrEmpty(FormPath) ? (object)formScript : FormContainer ?? htmlHelper.CreateDynamicFormFromView<M>(FormPath),
                 formNew = string.IsNullOrEmpty(FormNewPath) ? (object)newFormScript : FormNewContainer ?? htmlHelper.CreateDynamicFormFromView<M>(FormNewPath),
-                formOptions = new AutoLoadMoreFormOptionsModel() {
+                formOptions = this.formOptions != null ? (object)this.formOptions : new AutoLoadMoreFormOptionsModel() {
                     validation = true, trackChanges = true, onBeforeSend = addBeforeSendRequestToken ? beforeSendRequestTokenForm : null, events = formEvents
                 },
                 loadAndUpdate = LoadAndUpdate,
@@ -800,9 +798,8 @@ namespace QuaraNo.Cms.Html
             };
             var sb = new StringBuilder();
             // jQuerySelector has no default and is read without a null check, so it must be set
-            // before Render is called. Its text is passed to AppendFormat as a format string, so
-            // any brace in the selector expression is read as a format item and can throw.
-            sb.AppendFormat(jQuerySelector.Expression).Append(".autoLoadMoreForm(").Append(Newtonsoft.Json.JsonConvert.SerializeObject(options)).Append(");\n");
+            // before Render is called.
+            sb.Append(jQuerySelector.Expression).Append(".autoLoadMoreForm(").Append(Newtonsoft.Json.JsonConvert.SerializeObject(options)).Append(");\n");
             return new HtmlString(sb.ToString());
         }
     }

@@ -61,7 +61,7 @@ namespace QuaraNo.Cms.Html
 
     public virtual HtmlString ParseMarkdown(string markdown, ViewNodeModel model)
     {
-      return this.ParseMarkdown(this.HtmlHelper, model, markdown, model?.Node.Id);
+      return this.ParseMarkdown(this.HtmlHelper, model, markdown, model?.Node?.Id);
     }
 
     public virtual HtmlString ParseMarkdown(string markdown, object model)

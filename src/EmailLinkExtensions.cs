@@ -1,4 +1,6 @@
 using System;
+using System.Net;
+using System.Text.Encodings.Web;
 using Microsoft.AspNetCore.Html;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Rendering;
@@ -13,8 +15,8 @@ namespace QuaraNo.Cms.Html
     {
       var arrEmail = emailAddr.Split('@');
       if (arrEmail != null && arrEmail.Length == 2)
-        return new HtmlString(String.Format("<a href=\"javascript:void(0);\" onclick=\"document.location.href='mail' + 'to:' + '{0}' + '@' + '{1}';\">{0}<span style=\"display:none;\">&nbsp;</span>@<span style =\"display:none;\">&nbsp;</span>{1}</a>", arrEmail[0], arrEmail[1]));
-      return new HtmlString(emailAddr);
+        return new HtmlString(String.Format("<a href=\"javascript:void(0);\" onclick=\"document.location.href='mail' + 'to:' + '{2}' + '@' + '{3}';\">{0}<span style=\"display:none;\">&nbsp;</span>@<span style =\"display:none;\">&nbsp;</span>{1}</a>", WebUtility.HtmlEncode(arrEmail[0]), WebUtility.HtmlEncode(arrEmail[1]), JavaScriptEncoder.Default.Encode(arrEmail[0]), JavaScriptEncoder.Default.Encode(arrEmail[1])));
+      return new HtmlString(WebUtility.HtmlEncode(emailAddr));
     }
   }
 }

@@ -124,10 +124,10 @@ namespace QuaraNo.Cms.Html
           return parser.ParsePartialView(article.FirstLine(), model);
 
         case eNodeArticleFormat.BBC_DEFAULT:
-          return parser.ParseBBCodeCms(article, fkNode, model as ArticleModel);
+          return parser.ParseBBCode(article, fkNode, model as ArticleModel);
 
         case eNodeArticleFormat.BBC_CMS:
-          return parser.ParseBBCode(article, fkNode, model as ArticleModel);
+          return parser.ParseBBCodeCms(article, fkNode, model as ArticleModel);
 
         default:
           throw new NotImplementedException("Article format is not implemented at the moment");

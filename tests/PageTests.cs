@@ -46,7 +46,7 @@ namespace QuaraNo.Cms.Html.Tests
             Assert.Contains("<div class=\"full\"><h1>Heading</h1>\n<ul>\n<li>one</li>", Element(page, "article-12"));
             Assert.Contains("<div class=\"full\"><p class=\"partial\">Partial view of article 13</p>", Element(page, "article-13"));
             Assert.Contains("<div class=\"full\"><p><strong>Bold</strong> and <a href=\"/news\">news</a></p><p>Second paragraph</p></div>", Element(page, "article-14"));
-            Assert.Contains("<div class=\"full\"><p><strong>Bold</strong>, <a href=\"/news\">news</a>, <a href=\"https://example.org/\" target=\"_blank\">elsewhere</a> [img]~/logo.png[/img]</p>", Element(page, "article-15"));
+            Assert.Contains("<div class=\"full\"><p><strong>Bold</strong>, <a href=\"/news\">news</a>, <a href=\"https://example.org/\" target=\"_blank\">elsewhere</a> <img src=\"/logo.png\" alt=\"\" /></p>", Element(page, "article-15"));
             Assert.Contains("<div class=\"first\"><p><strong>Bold</strong> and <a href=\"/news\">news</a></p></div>", Element(page, "article-14"));
         }
 
@@ -69,7 +69,7 @@ namespace QuaraNo.Cms.Html.Tests
             Assert.Contains("<div class=\"first-paragraph\">Fish &lt; chips &amp; peas</div>", Element(page, "article-11"));
             Assert.Contains("<div class=\"first-paragraph\"><h1>Heading</h1>\n</div>", Element(page, "article-12"));
             Assert.Contains("<div class=\"first-paragraph\"><p><strong>Bold</strong> and <a href=\"/news\">news</a></p></div>", Element(page, "article-14"));
-            Assert.Contains("<div class=\"first-paragraph\"><p><strong>Bold</strong>, <a href=\"/news\">news</a>, <a href=\"https://example.org/\" target=\"_blank\">elsewhere</a> [img]~/logo.png[/img]</p></div>", Element(page, "article-15"));
+            Assert.Contains("<div class=\"first-paragraph\"><p><strong>Bold</strong>, <a href=\"/news\">news</a>, <a href=\"https://example.org/\" target=\"_blank\">elsewhere</a> <img src=\"/logo.png\" alt=\"\" /></p></div>", Element(page, "article-15"));
         }
 
         [Fact]
@@ -82,6 +82,7 @@ namespace QuaraNo.Cms.Html.Tests
         public async Task EmailLink_writes_the_address_in_parts()
         {
             Assert.Contains("onclick=\"document.location.href='mail' + 'to:' + 'info' + '@' + 'example.org';\">info<span", Element(await Page(), "email"));
+            Assert.Contains("'to:' + 'o\\u0027brien' + '@' + 'example.org';\">o&#39;brien<span", Helper().EmailLink("o'brien@example.org").ToString());
         }
 
         [Fact]

@@ -22,6 +22,7 @@ namespace QuaraNo.Cms.Html.Tests
         {
             Assert.Contains("{\"url\":\"/a\"", Render(form => form.Action("/a")));
             Assert.Contains("{\"url\":getUrl()", Render(form => form.Action(Script("getUrl()")).Action("/a")));
+            Assert.Contains("\"formOptions\":{ validation: false },", Render(form => form.FormOptions(Script("{ validation: false }"))));
             Assert.Contains("\"label\":\"Id\",\"width\":\"25.0%\",\"data\":\"Id\"", Render(form => form.AddTemplate(m => m.Id, WidthPercentage: 25)));
             Assert.Contains("\"uniqueField\":\"Id\"", Render(form => form.SetUniqueField(m => m.Id)));
         }

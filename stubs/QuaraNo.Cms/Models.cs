@@ -17,8 +17,8 @@ namespace QuaraNo.Cms.Entities
         BBC_CMS,
         TEXT = PLAIN,
         PARTIALVIEW = CSHTML,
-        CMSBBCODE = BBC_DEFAULT,
-        BBCODE = BBC_CMS
+        CMSBBCODE = BBC_CMS,
+        BBCODE = BBC_DEFAULT
     }
 
     public enum eNodeState
