@@ -17,7 +17,7 @@ namespace QuaraNo.Cms.Html
     public static List<SiteNode> GetParentList(this SiteNode currentNode, SiteNode rootNode)
     {
         var done = new List<SiteNode>();
-        var l = new List<SiteNode>();
+        var parents = new List<SiteNode>();
         var tempNode = currentNode;
         while ((tempNode != rootNode) && ((tempNode = tempNode.Parent) != null)) {
             if (done.Contains(tempNode)) {
@@ -30,13 +30,13 @@ namespace QuaraNo.Cms.Html
                     case Entities.eNodeContentType.BLOG:
                     case Entities.eNodeContentType.POINTER:
                     case Entities.eNodeContentType.NEWS:
-                        l.Insert(0, tempNode);
+                        parents.Insert(0, tempNode);
                         break;
                 }
                 done.Add(tempNode);
             }
         }
-        return l;
+        return parents;
     }
 
     public static HtmlString Breadcrumbs(this IHtmlHelper htmlHelper, SiteNode currentNode)
@@ -48,10 +48,10 @@ namespace QuaraNo.Cms.Html
       if (currentNode == null) return null;
       var html = new StringBuilder();
       var actionHelper = htmlHelper.RequestContext().UrlHelper();
-      var l = currentNode.GetParentList(rootNode);
-      if (l.IsEmpty() == false) {
+      var parents = currentNode.GetParentList(rootNode);
+      if (parents.IsEmpty() == false) {
         html.Append("<ul class=\"breadcrumbs\">");
-        foreach (var item in l) {
+        foreach (var item in parents) {
           string text;
           if (item.ContentType.GetValueOrDefault() == Entities.eNodeContentType.BLOG) {
             text = item.TitleMenu;

@@ -30,11 +30,11 @@ namespace QuaraNo.Cms.Html
 
     protected virtual void HandleUrlsInHtml(IHtmlDocument document, string attributeName, IUrlHelper urlHelper)
     {
-      var aTags = document.All.Where(m => m.HasAttribute(attributeName));
-      foreach(var aTag in aTags) {
-        var href = aTag.GetAttribute(attributeName);
+      var elements = document.All.Where(m => m.HasAttribute(attributeName));
+      foreach(var element in elements) {
+        var href = element.GetAttribute(attributeName);
         if(href!=null && href.StartsWith("~")) {
-          aTag.SetAttribute(attributeName, urlHelper.Content(href));
+          element.SetAttribute(attributeName, urlHelper.Content(href));
         }
       }
     }

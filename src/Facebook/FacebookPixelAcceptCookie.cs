@@ -8,8 +8,8 @@ namespace QuaraNo.Cms.Html.Facebook
     {
         public CookieAcceptItem AcceptCookieSettings(CmsRequestContext requestContext)
         {
-            var so = requestContext.SiteOwner();
-            if (so?.FacebookPixelId.IsEmpty() == false) {
+            var siteOwner = requestContext.SiteOwner();
+            if (siteOwner?.FacebookPixelId.IsEmpty() == false) {
                 return new CookieAcceptItem() {
                     Info = "Toestemming voor het plaatsen van de Facebook pixel. Hiermee verzameld Meta (Facebook) gegevens over het gedrag van bezoekers op onze website.",
                     Settings = FacebookPixelService.FacebookAcceptCookieId

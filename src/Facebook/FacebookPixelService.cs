@@ -31,12 +31,12 @@ namespace QuaraNo.Cms.Html.Facebook
             if (siteOwner?.FacebookPixelId.IsEmpty() != false) {
                 return null;
             }
-            CmsAcceptCookieModel v = requestContext.CookieSettings();
-            var build = new StringBuilder();
+            CmsAcceptCookieModel cookieSettings = requestContext.CookieSettings();
+            var builder = new StringBuilder();
             bool forReal = requestContext.ApplicationInfo().ApplicationProfile == CmsApplicationProfile.PRODUCTIE;
-            bool disabled = !v.Set || v.DisableAnalytics;
-            this.RenderFacebookPixel(build, siteOwner, forReal, disabled);
-            return new HtmlString(build.ToString());
+            bool disabled = !cookieSettings.Set || cookieSettings.DisableAnalytics;
+            this.RenderFacebookPixel(builder, siteOwner, forReal, disabled);
+            return new HtmlString(builder.ToString());
         }
 
 
@@ -47,7 +47,7 @@ namespace QuaraNo.Cms.Html.Facebook
         public virtual void RenderFacebookPixel(StringBuilder builder, SiteOwnerModel siteOwner, bool forReal, bool disabledByUser)
         {
             // https://www.facebook.com/business/help/952192354843755?id=1205376682832142
-            string taskMock = !forReal ? "return false; <!-- Facebook Pixel not loading due to none production -->\n" : null;
+            string skipLoading = !forReal ? "return false; <!-- Facebook Pixel not loading due to none production -->\n" : null;
             builder.Append($$"""
                 <!-- Facebook Pixel Code -->
                 <script>
@@ -69,7 +69,7 @@ namespace QuaraNo.Cms.Html.Facebook
                       t.async=!0;
                       t.src=v;
                       s=b.getElementsByTagName(e)[0];
-                      {{taskMock}}
+                      {{skipLoading}}
                       s.parentNode.insertBefore(t,s)
                     }(window, document,'script', 'https://connect.facebook.net/en_US/fbevents.js');
                     fbq('init', '{{siteOwner.FacebookPixelId}}');

@@ -42,18 +42,18 @@ namespace QuaraNo.Cms
                     return parser.ParsePartialView(model.Article.FirstLine(), model);
 
                 case Entities.eNodeArticleFormat.CMSBBCODE:
-                    var cmsCmsContext = parser.CreateBBCodeContext(model.Id, model);
+                    var cmsTagSetContext = parser.CreateBBCodeContext(model.Id, model);
                     // BBCode is parsed in full but stops after the first block element, so this
                     // flag replaces the FirstLine cut used by the other formats.
-                    cmsCmsContext.FirstBlockElementOnly = true;
+                    cmsTagSetContext.FirstBlockElementOnly = true;
                     // The "cms" tag set is chosen here, while plain BBCode uses "default"; both
                     // keys must be present in the configuration container.
-                    return parser.ParseBBCode(Cms.BBCode.BBCodeConfigurationContainer.Instance["cms"], cmsCmsContext, model.Article);
+                    return parser.ParseBBCode(Cms.BBCode.BBCodeConfigurationContainer.Instance["cms"], cmsTagSetContext, model.Article);
 
                 case Entities.eNodeArticleFormat.BBCODE:
-                    var cmsContext = parser.CreateBBCodeContext(model.Id, model);
-                    cmsContext.FirstBlockElementOnly = true;
-                    return parser.ParseBBCode(Cms.BBCode.BBCodeConfigurationContainer.Instance["default"], cmsContext, model.Article);
+                    var defaultTagSetContext = parser.CreateBBCodeContext(model.Id, model);
+                    defaultTagSetContext.FirstBlockElementOnly = true;
+                    return parser.ParseBBCode(Cms.BBCode.BBCodeConfigurationContainer.Instance["default"], defaultTagSetContext, model.Article);
 
                 default:
                     // Any format added to the enum throws here until it gets a branch of its own.
