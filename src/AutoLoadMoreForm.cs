@@ -761,15 +761,15 @@ namespace QuaraNo.Cms.Html
                 sorting = Sorting,
                 direction = string.IsNullOrEmpty(Sorting) ? null : Direction,
                 layout = this.Layout.ToString().ToLowerInvariant(),
-                form = string.IsNullOrEmpty(FormPath) ? (object)formScript : FormContainer ?? htmlHelper.CreateDynamicFormFromView<M>(FormPath),
-                formNew = string.IsNullOrEmpty(FormNewPath) ? (object)newFormScript : FormNewContainer ?? htmlHelper.CreateDynamicFormFromView<M>(FormNewPath),
-                formOptions = this.formOptions != null ? (object)this.formOptions : new AutoLoadMoreFormOptionsModel() {
+                form = string.IsNullOrEmpty(FormPath) ? formScript : FormContainer ?? htmlHelper.CreateDynamicFormFromView<M>(FormPath),
+                formNew = string.IsNullOrEmpty(FormNewPath) ? newFormScript : FormNewContainer ?? htmlHelper.CreateDynamicFormFromView<M>(FormNewPath),
+                formOptions = this.formOptions != null ? this.formOptions : new AutoLoadMoreFormOptionsModel() {
                     validation = true, trackChanges = true, onBeforeSend = addBeforeSendRequestToken ? beforeSendRequestTokenForm : null, events = formEvents
                 },
                 loadAndUpdate = LoadAndUpdate,
                 allowNew = allowNew,
                 addHeader = header,
-                basedata = basedataExpression != null ? (object)basedataExpression : basedata,
+                basedata = basedataExpression != null ? basedataExpression : basedata,
                 onLoadStart = onLoadStart,
                 onLoadSucces = onLoadSucces,
                 onLoadDone = onLoadDone,
@@ -787,7 +787,7 @@ namespace QuaraNo.Cms.Html
                 initialLoad = initialLoad,
                 scrollElement = scrollElementSelector,
                 click = onClick,
-                onBeforeSend = beforeSend != null ? (object)beforeSend : (addBeforeSendRequestToken ? (object)beforeSendRequestTokenAutoload : null),
+                onBeforeSend = beforeSend != null ? beforeSend : (addBeforeSendRequestToken ? beforeSendRequestTokenAutoload : null),
                 onViewForm = _onViewForm,
                 onCloseForm = _onCloseForm,
                 onFlexRowsSelector = _onFlexRowsSelector,

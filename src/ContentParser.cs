@@ -72,16 +72,14 @@ namespace QuaraNo.Cms.Html
     public virtual HtmlString ParseMarkdown(IHtmlHelper htmlHelper, object model, string markdown, uint? fkNode)
     {
       var markdownCms = htmlHelper.GetService<CmsMarkdownHelper>();
-      var result = markdownCms.Parse(htmlHelper, htmlHelper.RequestContext(), model, markdown, fkNode);
-      return new HtmlString(result);
+      return new HtmlString(markdownCms.Parse(htmlHelper, htmlHelper.RequestContext(), model, markdown, fkNode));
     }
 
     public virtual HtmlString ParsePartialView(string partialView, object model)
     {
       var writer = new System.IO.StringWriter();
       this.HtmlHelper.PartialAsync(partialView, model, this.HtmlHelper.ViewData).Result.WriteTo(writer, System.Text.Encodings.Web.HtmlEncoder.Default);
-      var content = writer.ToString();
-      return new HtmlString(content);
+      return new HtmlString(writer.ToString());
     }
 
     public virtual BBCode.TagSets.CmsTagset.BBCodeCmsContext CreateBBCodeContext(uint? fkNode, ArticleModel articleModel)
